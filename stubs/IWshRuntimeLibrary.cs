@@ -17,9 +17,9 @@ namespace IWshRuntimeLibrary
     {
         readonly string pathLink;
 
-        internal IWshShortcut(string PathLink)
+        internal IWshShortcut(string path)
         {
-            pathLink = PathLink;
+            pathLink = path;
         }
 
         public string Description { get; set; }

@@ -9,6 +9,7 @@ namespace Tests
     public class KirjautuminenTests
     {
         const string Exe = "PAR kirjautuminen.exe";
+        static readonly string Kaannos = AppDomain.CurrentDomain.BaseDirectory;
 
         readonly string koti = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
         readonly string sovellus;
@@ -17,8 +18,8 @@ namespace Tests
         {
             Directory.CreateDirectory(Path.Combine(koti, "Desktop"));
             sovellus = Directory.CreateDirectory(Path.Combine(koti, "sovellus")).FullName;
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Exe), Path.Combine(sovellus, Exe));
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Stubs.dll"), Path.Combine(sovellus, "Stubs.dll"));
+            File.Copy(Path.Combine(Kaannos, Exe), Path.Combine(sovellus, Exe));
+            File.Copy(Path.Combine(Kaannos, "Stubs.dll"), Path.Combine(sovellus, "Stubs.dll"));
         }
 
         // Runs the exe under Mono from its own folder, as a double-click does, for a user whose
@@ -46,9 +47,9 @@ namespace Tests
         [Fact]
         public void InstallsMakesShortcutAndOpensTemplateInExcel()
         {
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PAR kirjautuminen.xltm"), Path.Combine(sovellus, "PAR kirjautuminen.xltm"));
+            File.Copy(Path.Combine(Kaannos, "PAR kirjautuminen.xltm"), Path.Combine(sovellus, "PAR kirjautuminen.xltm"));
             Directory.CreateDirectory(Path.Combine(sovellus, "Ikoni"));
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Ikoni", "PAR.ico"), Path.Combine(sovellus, "Ikoni", "PAR.ico"));
+            File.Copy(Path.Combine(Kaannos, "Ikoni", "PAR.ico"), Path.Combine(sovellus, "Ikoni", "PAR.ico"));
 
             string tuloste = Aja();
 
