@@ -19,15 +19,14 @@ namespace Tests
 
         // The framework's AES-256-CBC with a zero IV and zero padding; the key is the password's
         // Windows-1252 bytes padded with zeros to 32.
-        static byte[] Aes(byte[] data, bool salaa)
+        static byte[] Aes(byte[] data)
         {
             using (var aes = new AesManaged { Mode = CipherMode.CBC, Padding = PaddingMode.Zeros, IV = new byte[16] })
             {
                 byte[] avain = new byte[32];
                 Encoding.GetEncoding("Windows-1252").GetBytes(Salasana).CopyTo(avain, 0);
                 aes.Key = avain;
-                ICryptoTransform muunnos = salaa ? aes.CreateEncryptor() : aes.CreateDecryptor();
-                return muunnos.TransformFinalBlock(data, 0, data.Length);
+                return aes.CreateEncryptor().TransformFinalBlock(data, 0, data.Length);
             }
         }
 
@@ -40,7 +39,7 @@ namespace Tests
 
             Assert.Equal(kohde, salaus.Salaa_dll(lahde, Salasana, true, kohde, 0));
 
-            Assert.Equal(Aes(Alkuperainen, true), File.ReadAllBytes(kohde));
+            Assert.Equal(Aes(Alkuperainen), File.ReadAllBytes(kohde));
             Assert.Equal(1312, salaus.Paluu());
         }
 
@@ -51,7 +50,7 @@ namespace Tests
         public void DecryptsToTheGivenSize(long koko, int odotettu)
         {
             string salattu = Path.Combine(kansio, "salattu.bin"), kohde = Path.Combine(kansio, "purettu.bin");
-            File.WriteAllBytes(salattu, Aes(Alkuperainen, true));
+            File.WriteAllBytes(salattu, Aes(Alkuperainen));
             var salaus = new Salaus_dll();
 
             Assert.Equal(kohde, salaus.Salaa_dll(salattu, Salasana, false, kohde, koko));
