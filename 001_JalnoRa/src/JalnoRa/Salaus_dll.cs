@@ -63,7 +63,7 @@ namespace JalnoRa
             {
                 prev[i] = 0;
             }
-            for (i = 0; i < sPassIn.Length; i++)
+            for (i = 0; i < sPassIn.Length && i < 32; i++)
             {
                 pass[i] = Salaus_dll_apu.Asc(sPassIn.ToCharArray()[i]);
             }
@@ -95,7 +95,7 @@ namespace JalnoRa
                 cyphertext = "";
                 cypherindex = 0;
                 paattynyt = false;
-                if (srows.Length < 1024)
+                if (srows.Length < 1024 || sr.EndOfStream)
                 {
                     isLastPart = true;
                 }
@@ -334,13 +334,13 @@ namespace JalnoRa
             if (nloop >= 128)
             {
                 Byte[] bytes = new Byte[2];
-                if (System.Text.Encoding.Default.GetBytes(new char[] { c }, 0, 1, bytes, 0) == 1)
+                if (System.Text.Encoding.GetEncoding("Windows-1252").GetBytes(new char[] { c }, 0, 1, bytes, 0) == 1)
                 {
                     nloop = bytes[0];
                 }
                 else
                 {
-                    nloop = (bytes[0] << 16) | bytes[1];
+                    nloop = (bytes[0] << 8) | bytes[1];
                 }
             }
             return nloop;

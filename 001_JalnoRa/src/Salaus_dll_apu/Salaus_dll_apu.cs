@@ -9,15 +9,14 @@ namespace Salaus_dll_apu {
                 // Two bytes leave room for a double-byte encoding. The return value of GetBytes
                 // tells a single byte from a pair.
                 byte[] bytes = new byte[2];
-                if (System.Text.Encoding.Default.GetBytes(c.ToString(), 0, 1, bytes, 0) == 1)
+                if (System.Text.Encoding.GetEncoding("Windows-1252").GetBytes(c.ToString(), 0, 1, bytes, 0) == 1)
                 {
                     code = bytes[0];
                 }
                 else
                 {
-                    // Shifting the lead byte by 16 rather than 8 puts it two bytes up, so a pair
-                    // never collides with a single-byte code.
-                    code = (bytes[0] << 16) + bytes[1];
+                    // The lead byte goes into the high byte, as VB6's Asc gives a double-byte code.
+                    code = (bytes[0] << 8) + bytes[1];
                 }
             }
             return code;
