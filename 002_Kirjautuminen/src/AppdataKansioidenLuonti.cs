@@ -68,10 +68,8 @@ namespace Kirjautuminen
             {
                 foreach (string f in Directory.GetFiles(xltmFolder, ("PAR kirjautuminen.xltm")))
                 {
-                    // "file" is only the bare file name, so File.Exists checks it against the
-                    // current working directory, not xltmFolder.
                     string file = f.Substring(xltmFolder.Length + 1);
-                    if (File.Exists(file))
+                    if (File.Exists(Path.Combine(xltmFolder, file)))
                         File.Copy(Path.Combine(xltmFolder, file), Path.Combine(xltmAppdataKansio, file), true);
                 }
             }
