@@ -69,7 +69,7 @@ namespace Kirjautuminen
                 foreach (string f in Directory.GetFiles(xltmFolder, ("PAR kirjautuminen.xltm")))
                 {
                     string file = f.Substring(xltmFolder.Length + 1);
-                    if (File.Exists(Path.Combine(xltmFolder, file)))
+                    if (File.Exists(f))
                         File.Copy(Path.Combine(xltmFolder, file), Path.Combine(xltmAppdataKansio, file), true);
                 }
             }
