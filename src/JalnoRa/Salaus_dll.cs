@@ -40,16 +40,15 @@ namespace JalnoRa
             Int64 filukokoa;
             int rowsofar, tmp, keyindex;
             int[] source2 = new int[4];
-            int wot;
 
-            Salaus_dll_apu crazy = new Salaus_dll_apu();
+            Salaus_dll_apu apu = new Salaus_dll_apu();
 
             if (filukoko == 0)
             {
-                filukoko = crazy.Tsekkaa_filukoko(sFile);
+                filukoko = apu.Tsekkaa_filukoko(sFile);
             }
 
-            filukokoa = crazy.Tsekkaa_filukoko(sFile);
+            filukokoa = apu.Tsekkaa_filukoko(sFile);
 
             position = 0;
             StreamReader sr = new StreamReader(sFile, Encoding.GetEncoding("Windows-1252"), false);
@@ -65,14 +64,14 @@ namespace JalnoRa
             }
             for (i = 0; i < sPassIn.Length && i < 32; i++)
             {
-                pass[i] = Salaus_dll_apu.Asc(sPassIn.ToCharArray()[i]);
+                pass[i] = Salaus_dll_apu.Asc(sPassIn[i]);
             }
             for (i = sPassIn.Length; i <= 31; i++)
             {
                 pass[i] = 0;
             }
 
-            Key = crazy.ExpandKey(pass, Salarrayt.sbox, Salarrayt.rcon);
+            Key = apu.ExpandKey(pass, Salarrayt.sbox, Salarrayt.rcon);
             while (!(sr.EndOfStream))
             {
 
@@ -109,15 +108,8 @@ namespace JalnoRa
                     rowsofar = 16;
                     if ((srows.Length - (cypherindex * 16)) < 16)
                     {
-                        wot = 1;
-                        if (wot > 0)
-                        {
-                            isEncode = true;
-                        }
-                        if (wot > 0)
-                        {
-                            rowsofar = (srows.Length - (cypherindex * 16));
-                        }
+                        isEncode = true;
+                        rowsofar = (srows.Length - (cypherindex * 16));
                     }
                     block = srows.Substring((cypherindex * 16), rowsofar);
                     if (block.Length < 16)
@@ -130,7 +122,7 @@ namespace JalnoRa
 
                     for (i = 0; i <= 15; i++)
                     {
-                        input[i] = Salaus_dll_apu.Asc(block.ToCharArray()[((i % 4) * 4) + (i / 4)]);
+                        input[i] = Salaus_dll_apu.Asc(block[((i % 4) * 4) + (i / 4)]);
                     }
 
                     //Row can be 1 or 0, that's why no -1 needed
@@ -252,7 +244,7 @@ namespace JalnoRa
                         input[13] = Salarrayt.sboxinv[input[14] ^ Key[235]];
                         input[14] = Salarrayt.sboxinv[input[15] ^ Key[239]];
                         input[15] = tmp;
-                        for (i = 13; i >= 1; i += -1)
+                        for (i = 13; i >= 1; i--)
                         {
                             keyindex = i * 16;
                             for (int j = 0; j <= 3; j++)
@@ -330,26 +322,25 @@ namespace JalnoRa
         //VB6 Asc Function
         public static int Asc(Char c)
         {
-            int nloop = c;
-            if (nloop >= 128)
+            int code = c;
+            if (code >= 128)
             {
                 Byte[] bytes = new Byte[2];
                 if (System.Text.Encoding.GetEncoding("Windows-1252").GetBytes(new char[] { c }, 0, 1, bytes, 0) == 1)
                 {
-                    nloop = bytes[0];
+                    code = bytes[0];
                 }
                 else
                 {
-                    nloop = (bytes[0] << 8) | bytes[1];
+                    code = (bytes[0] << 8) | bytes[1];
                 }
             }
-            return nloop;
+            return code;
         }
 
         public static string Chr(int src)
         {
-            string chrs = System.Text.Encoding.GetEncoding("Windows-1252").GetString(new byte[] { System.BitConverter.GetBytes(src)[0] });
-            return chrs;
+            return System.Text.Encoding.GetEncoding("Windows-1252").GetString(new byte[] { System.BitConverter.GetBytes(src)[0] });
         }
         public int[] ExpandKey(int[] Key, int[] box, int[] rcon)
         {

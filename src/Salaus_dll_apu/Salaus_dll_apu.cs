@@ -69,7 +69,7 @@ namespace Salaus_dll_apu {
             }
             return expanded;
         }
-        public int[] KeyScheduleCore(int[] row, int a, int[] box, int[] rcon)
+        public int[] KeyScheduleCore(int[] row, int rconIndex, int[] box, int[] rcon)
         {
             int[] result = new int[4];
             for (int i = 0; i <= 3; i++)
@@ -78,7 +78,7 @@ namespace Salaus_dll_apu {
                 // one byte.
                 result[i] = box[row[(i + 5) % 4]];
             }
-            result[0] = result[0] ^ rcon[a];
+            result[0] = result[0] ^ rcon[rconIndex];
             return result;
         }
         public long Tsekkaa_filukoko(string filu)
