@@ -107,9 +107,9 @@ namespace Kirjautuminen
             // installations from overwriting each other's shortcut.
             string shortcutName = "PAR (" + eiErikoismerkkeja + ")";
 
-            string pathToDestop = (Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
-            string desktopPath = strWorkPath + @"\PAR kirjautuminen.exe";
-            string shortcutLocation = System.IO.Path.Combine(pathToDestop, (shortcutName + ".lnk"));
+            string pathToDesktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+            string exePath = strWorkPath + @"\PAR kirjautuminen.exe";
+            string shortcutLocation = Path.Combine(pathToDesktop, shortcutName + ".lnk");
 
             WshShell shell = new WshShell();
             IWshShortcut shortcut = (IWshShortcut)shell.CreateShortcut(shortcutLocation);
@@ -118,7 +118,7 @@ namespace Kirjautuminen
             // Points at the icon copied by SisaKansionLuonti. If that copy did not happen, the
             // shortcut has no icon.
             shortcut.IconLocation = lisaKansio + @"\PAR.ico";
-            shortcut.TargetPath = desktopPath;
+            shortcut.TargetPath = exePath;
             shortcut.Save();
         }
 

@@ -20,11 +20,11 @@ namespace Kirjautuminen
         /// </summary>
         public string HaeLisaKansio()
         {
-            var strExeFilePath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            var strWorkPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             appdataKansio = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
             PAR_kansio = Path.Combine(appdataKansio, "PAR");
 
-            string sourceFolder = System.IO.Path.GetFullPath(strExeFilePath);
+            string sourceFolder = Path.GetFullPath(strWorkPath);
             string result = System.Text.RegularExpressions.Regex.Replace(sourceFolder, @"[^\w{L}+$\-]", "");
 
             lisaKansio = Path.Combine(PAR_kansio, result);

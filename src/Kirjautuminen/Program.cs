@@ -1,6 +1,3 @@
-using IWshRuntimeLibrary;
-using Excel = Microsoft.Office.Interop.Excel;
-
 namespace Kirjautuminen
 {
     public class Program
